@@ -13,7 +13,8 @@ namespace ValmeRia
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new ValmeRia());
+            ValmeRia form = new ValmeRia();
+            if (!form.IsDisposed) Application.Run(form);
         }
     }
 }

@@ -111,12 +111,13 @@ namespace ValmeRia
                 yourVersion = 0;
                 MessageBox.Show("Missing File Version.");
                 Close();
+                return;
             }
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             wsDL.wsBetaKeyDownload myWs = new wsDL.wsBetaKeyDownload();
 
-            var check = new wsDL.GameDetailResult();
+            var check = new GameDetailResult();
 
             #region 5.4 || 5.5
             myWs.Url = "https://download.service.example/ClientDownloadService/wsBetaKeyDownload.asmx";
