@@ -28,7 +28,7 @@ namespace ValmeRia
             try
             {
 
-                string URL_REAL_IPADDRESS = "https://ip.service.example/PublicIP.aspx";
+                string URL_REAL_IPADDRESS = Properties.Settings.Default.URL_REAL_IPADDRESS;
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(URL_REAL_IPADDRESS);
                 HttpWebResponse response = (HttpWebResponse)req.GetResponse();
                 oStreamGetIP = response.GetResponseStream();
@@ -120,7 +120,6 @@ namespace ValmeRia
             var check = new GameDetailResult();
 
             #region 5.4 || 5.5
-            myWs.Url = "https://download.service.example/ClientDownloadService/wsBetaKeyDownload.asmx";
 
             var UrlIP = GetRealIP().IPAddress;
 

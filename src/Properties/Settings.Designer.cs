@@ -17,10 +17,19 @@ namespace ValmeRia.Properties {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.7.0.0")]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://download2.service.example/ClientDownloadService/wsBetaKeyDownload.asmx")]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://download.service.example/ClientDownloadService/wsBetaKeyDownload.asmx")]
         public string ValmeRia_wsDL_wsBetaKeyDownload {
             get {
                 return ((string)(this["ValmeRia_wsDL_wsBetaKeyDownload"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://ip.service.example/PublicIP.aspx")]
+        public string URL_REAL_IPADDRESS {
+            get {
+                return ((string)(this["URL_REAL_IPADDRESS"]));
             }
         }
     }
