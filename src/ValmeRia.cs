@@ -171,7 +171,7 @@ namespace ValmeRia
                 }
                 
                 var path = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                UnZip(Path.GetDirectoryName(path) + "\\" + filename, Path.GetDirectoryName(path), gameName);
+                UnZip(Path.Combine(Path.GetDirectoryName(path), filename), Path.GetDirectoryName(path), gameName);
             });
         }
         

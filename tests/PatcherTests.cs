@@ -47,12 +47,15 @@ namespace ValmeRia.Tests
             }
         }
 
-        // Runs the patcher as its Main does, answering each message box and noting its text.
+        // Runs the patcher as its Main does, answering each message box and noting its text;
+        // a patcher still open after 20 seconds is ended, so that the test fails rather than hangs.
         void RunPatcher()
         {
+            DateTime deadline = DateTime.Now.AddSeconds(20);
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
+                if (DateTime.Now > deadline) Application.ExitThread();
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -99,6 +102,27 @@ namespace ValmeRia.Tests
             Assert.Empty(shown);
             Assert.False(File.Exists("Patch.zip"));
             Assert.Equal(File.ReadAllText(Path.Combine("game", "Game.exe")), File.ReadAllText("Game.exe"));
+        }
+
+        [Theory]
+        [InlineData(null, "2")]
+        [InlineData("2", "3")]
+        public void DownloadsAndInstallsTheNextPatch(string versionOfPatch, string installed)
+        {
+            LayGame(versionOfPatch);
+
+            RunPatcher();
+
+            Assert.Equal(new[] { "Patch Finish." }, shown);
+            Assert.Equal("Game version " + installed + " started", GameStarted());
+            Assert.False(File.Exists("Patch.zip"));
+            using (ZipArchive zip = ZipFile.OpenRead(Path.Combine("patches", installed + ".zip")))
+            {
+                foreach (ZipArchiveEntry entry in zip.Entries)
+                {
+                    Assert.Equal(new StreamReader(entry.Open()).ReadToEnd(), File.ReadAllText(entry.FullName));
+                }
+            }
         }
 
         [Fact]
