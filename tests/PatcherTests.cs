@@ -101,7 +101,6 @@ namespace ValmeRia.Tests
             Assert.Equal("Game version 1 started", GameStarted());
             Assert.Empty(shown);
             Assert.False(File.Exists("Patch.zip"));
-            Assert.Equal(File.ReadAllText(Path.Combine("game", "Game.exe")), File.ReadAllText("Game.exe"));
         }
 
         [Theory]

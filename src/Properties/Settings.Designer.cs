@@ -26,6 +26,7 @@ namespace ValmeRia.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.7.0.0")]
         [global::System.Configuration.DefaultSettingValueAttribute("https://ip.service.example/PublicIP.aspx")]
         public string URL_REAL_IPADDRESS {
             get {
