@@ -96,7 +96,7 @@ namespace ValmeRia
                     {
                         yourVersion = Convert.ToInt32(MISCoreLibrary.ClsDecrypt.DecryptURL_CP(lines[0], "YOUR_DECRYPT_KEY", "YOUR_DECRYPT_IV"));
                         gameServiceID = Convert.ToInt32(MISCoreLibrary.ClsDecrypt.DecryptURL_CP(lines[1], "YOUR_DECRYPT_KEY", "YOUR_DECRYPT_IV"));
-                        gameName = MISCoreLibrary.ClsDecrypt.DecryptURL_CP(lines[2], "YOUR_DECRYPT_KEY", "YOUR_DECRYPT_IV");
+                        if (lines.Length > 2) gameName = MISCoreLibrary.ClsDecrypt.DecryptURL_CP(lines[2], "YOUR_DECRYPT_KEY", "YOUR_DECRYPT_IV");
                     }
                     else { yourVersion = 0; }
                 }
@@ -162,7 +162,6 @@ namespace ValmeRia
 
         public AsyncCompletedEventHandler DownloadFileCompleted(string filename)
         {
-            lb_status.Text = "กำลังติดตั้งไฟล์";
             return ((object sender, System.ComponentModel.AsyncCompletedEventArgs e) =>
             {
                 if (e.Error != null)
@@ -170,6 +169,7 @@ namespace ValmeRia
                     throw e.Error;
                 }
                 
+                lb_status.Text = "กำลังติดตั้งไฟล์";
                 var path = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 UnZip(Path.Combine(Path.GetDirectoryName(path), filename), Path.GetDirectoryName(path), gameName);
             });
@@ -195,6 +195,7 @@ namespace ValmeRia
             }
             catch(Exception)
             {
+                throw;
             }
             
         }
@@ -216,7 +217,7 @@ namespace ValmeRia
             try
             {
                 string[] lines = System.IO.File.ReadAllLines(versionFileName);
-                if (lines.Length > 1 && lines[0] != null && lines[1] != null)
+                if (lines.Length > 2 && lines[0] != null && lines[1] != null)
                 {
                     gameName = MISCoreLibrary.ClsDecrypt.DecryptURL_CP(lines[2], "YOUR_DECRYPT_KEY", "YOUR_DECRYPT_IV");
                 }

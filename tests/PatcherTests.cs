@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -47,9 +48,9 @@ namespace ValmeRia.Tests
             }
         }
 
-        // Runs the patcher as its Main does, answering each message box and noting its text;
+        // Runs the patcher as its Main does (or the step given), answering each message box and noting its text;
         // a patcher still open after 20 seconds is ended, so that the test fails rather than hangs.
-        void RunPatcher()
+        void RunPatcher(Action step = null)
         {
             DateTime deadline = DateTime.Now.AddSeconds(20);
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -67,7 +68,7 @@ namespace ValmeRia.Tests
             timer.Start();
             try
             {
-                typeof(ValmeRia).Assembly.EntryPoint.Invoke(null, null);
+                (step ?? (() => typeof(ValmeRia).Assembly.EntryPoint.Invoke(null, null)))();
             }
             finally
             {
@@ -122,6 +123,50 @@ namespace ValmeRia.Tests
                     Assert.Equal(new StreamReader(entry.Open()).ReadToEnd(), File.ReadAllText(entry.FullName));
                 }
             }
+        }
+
+        [Fact]
+        public void VersionWithoutGameNameInstallsTheNextPatch()
+        {
+            LayGame();
+            File.WriteAllLines("Version", File.ReadAllLines("Version").Take(2));
+
+            RunPatcher();
+
+            Assert.Equal(new[] { "Patch Finish." }, shown);
+            Assert.Equal("Game version 2 started", GameStarted());
+        }
+
+        // An up-to-date patcher installs patch 2 with its Version cut to two lines, without the game name.
+        [Fact]
+        public void PatchVersionWithoutGameNameStartsTheGameNamedBefore()
+        {
+            LayGame("3");
+            var patcher = new ValmeRia();
+            GameStarted();
+            File.Delete("started.log");
+            File.Copy(Path.Combine("patches", "2.zip"), "Patch.zip");
+            using (ZipArchive zip = ZipFile.Open("Patch.zip", ZipArchiveMode.Update))
+            using (Stream version = zip.GetEntry("Version").Open())
+            {
+                string[] lines = new StreamReader(version).ReadToEnd().Split('\n');
+                byte[] twoLines = Encoding.ASCII.GetBytes(lines[0] + "\n" + lines[1]);
+                version.SetLength(0);
+                version.Write(twoLines, 0, twoLines.Length);
+            }
+
+            RunPatcher(() => patcher.UnZip(Path.GetFullPath("Patch.zip"), Environment.CurrentDirectory, patcher.gameName));
+
+            Assert.Equal(new[] { "Patch Finish." }, shown);
+            Assert.Equal("Game version 2 started", GameStarted());
+        }
+
+        [Fact]
+        public void ExtractFileFailsWithoutTheExtractor()
+        {
+            Environment.CurrentDirectory = Path.GetFullPath("game"); // holds no 7za.exe
+
+            Assert.ThrowsAny<Exception>(() => Patcher().ExtractFile(Path.Combine("..", "patches", "2.zip"), "."));
         }
 
         [Fact]
