@@ -6,7 +6,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -145,14 +144,13 @@ namespace ValmeRia.Tests
             var patcher = new ValmeRia();
             GameStarted();
             File.Delete("started.log");
+            LayGame("2");
+            File.WriteAllLines("Version", File.ReadAllLines("Version").Take(2));
             File.Copy(Path.Combine("patches", "2.zip"), "Patch.zip");
             using (ZipArchive zip = ZipFile.Open("Patch.zip", ZipArchiveMode.Update))
-            using (Stream version = zip.GetEntry("Version").Open())
             {
-                string[] lines = new StreamReader(version).ReadToEnd().Split('\n');
-                byte[] twoLines = Encoding.ASCII.GetBytes(lines[0] + "\n" + lines[1]);
-                version.SetLength(0);
-                version.Write(twoLines, 0, twoLines.Length);
+                zip.GetEntry("Version").Delete();
+                zip.CreateEntryFromFile("Version", "Version");
             }
 
             RunPatcher(() => patcher.UnZip(Path.GetFullPath("Patch.zip"), Environment.CurrentDirectory, patcher.gameName));
