@@ -117,14 +117,9 @@ namespace ValmeRia
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             wsDL.wsBetaKeyDownload myWs = new wsDL.wsBetaKeyDownload();
 
-            var check = new GameDetailResult();
-
-            #region 5.4 || 5.5
-
             var UrlIP = GetRealIP().IPAddress;
 
-            check = myWs.GetGameDetailSequence(gameServiceID, UrlIP);
-            #endregion
+            var check = myWs.GetGameDetailSequence(gameServiceID, UrlIP);
 
             int serverFileVersion1 = Convert.ToInt32(check.UrlDownload[0].FileName);
             int serverFileVersion2 = Convert.ToInt32(check.UrlDownload[1].FileName);
