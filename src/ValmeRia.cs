@@ -117,9 +117,9 @@ namespace ValmeRia
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             wsDL.wsBetaKeyDownload myWs = new wsDL.wsBetaKeyDownload();
 
-            var UrlIP = GetRealIP().IPAddress;
+            var ipAddress = GetRealIP().IPAddress;
 
-            var check = myWs.GetGameDetailSequence(gameServiceID, UrlIP);
+            var check = myWs.GetGameDetailSequence(gameServiceID, ipAddress);
 
             int serverFileVersion1 = Convert.ToInt32(check.UrlDownload[0].FileName);
             int serverFileVersion2 = Convert.ToInt32(check.UrlDownload[1].FileName);
