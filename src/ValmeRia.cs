@@ -19,7 +19,7 @@ namespace ValmeRia
         public int yourVersion;
         public int gameServiceID;
 
-        #region Get Get IP Real
+        #region Get IP Real
 
         public OutputGetRealIP GetRealIP()
         {
@@ -53,7 +53,7 @@ namespace ValmeRia
             catch (Exception ex)
             {
                 result.Result = false;
-                result.ResultError = ex.Message.ToString();
+                result.ResultError = ex.Message;
                 return result;
             }
             finally
